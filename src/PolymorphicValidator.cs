@@ -59,10 +59,10 @@ namespace FluentValidation.Validators {
 			// validator.
 			if (context.PropertyValue == null) return null;
 			var keyType = context.PropertyValue.GetType();
-			// Candidates are tried in descending order of GetDistanceFromAncestor between the
-			// runtime type and each registered type, then the first registered type the value is
-			// assignable to wins.
-			foreach (var validator in validators.OrderByDescending(x => GetDistanceFromAncestor(keyType, x.Key))) {
+			// Candidates are tried in ascending order of GetDistanceFromAncestor between the
+			// runtime type and each registered type, so the first registered type the value is
+			// assignable to is the closest one; interfaces and unrelated types come last.
+			foreach (var validator in validators.OrderBy(x => GetDistanceFromAncestor(keyType, x.Key))) {
 				if (validator.Key.IsAssignableFrom(keyType)) {
 					return validator.Value;
 				}

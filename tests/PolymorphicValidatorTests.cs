@@ -7,6 +7,7 @@ using Validator = FluentValidation.Validators.PolymorphicValidator<Owner, Pet>;
 public class Owner { public string Name = "Ann"; }
 public class Pet { public string Name = "Tom"; }
 public class Cat : Pet { }
+public class Kitten : Cat { }
 public class Dog : Pet { }
 
 class Says<TPet>(string who) : IValidator<TPet> where TPet : Pet {
@@ -35,5 +36,12 @@ public class PolymorphicValidatorTests {
 		Assert.Equal("", Validate(validator, null));
 		Assert.Throws<System.InvalidOperationException>(() => Validate(validator, new Dog()));
 		Assert.Equal("second: Tom none", Validate(validator, new Cat()));
+	}
+
+	[Fact]
+	public void ClosestRegisteredTypeWins() {
+		var validator = new Validator().Add(new Says<Pet>("pet")).Add(new Says<Cat>("cat"));
+		Assert.Equal("cat: Tom none", Validate(validator, new Kitten()));
+		Assert.Equal("pet: Tom none", Validate(validator, new Dog()));
 	}
 }
