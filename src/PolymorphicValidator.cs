@@ -70,6 +70,7 @@ namespace FluentValidation.Validators {
 
 			// Reached when no registered type is assignable from the runtime type, including an
 			// empty registration set.
+			if (context.PropertyValue is TProperty) return null;
 			throw new InvalidOperationException($"Cannot validate instance of type '{keyType.Name}'. This validator can only be used to validate instances of type '{typeof(TProperty).Name}'.");
 		}
 

@@ -15,7 +15,7 @@ class Says<TPet>(string who) : IValidator<TPet> where TPet : Pet {
 }
 
 public class PolymorphicValidatorTests {
-	static string Validate(Validator validator, Pet pet) {
+	static string Validate(Validator validator, object pet) {
 		return string.Join(" | ", validator.Validate(new PropertyValidatorContext(new ValidationContext<Owner>(new Owner()), pet)));
 	}
 
@@ -34,7 +34,8 @@ public class PolymorphicValidatorTests {
 	public void NullUnregisteredAndReplaced() {
 		var validator = new Validator().Add(new Says<Cat>("first")).Add(new Says<Cat>("second"));
 		Assert.Equal("", Validate(validator, null));
-		Assert.Throws<System.InvalidOperationException>(() => Validate(validator, new Dog()));
+		Assert.Equal("", Validate(validator, new Dog()));
+		Assert.Throws<System.InvalidOperationException>(() => Validate(validator, "x"));
 		Assert.Equal("second: Tom none", Validate(validator, new Cat()));
 	}
 
