@@ -75,11 +75,9 @@ namespace FluentValidation.Validators {
 		}
 
 		protected override IValidationContext CreateNewValidationContextForChildValidator(PropertyValidatorContext context, IValidator<TProperty> validator) {
-			var t = context.PropertyValue;
 			// The child context is built from the parent context and the property value, so the
 			// derived validator runs against that value.
-			return ValidationContext<T>.GetFromNonGenericContext(context.ParentContext).CloneForChildValidator(t);
-
+			return ValidationContext<T>.GetFromNonGenericContext(context.ParentContext).CloneForChildValidator(context.PropertyValue);
 		}
 
 
